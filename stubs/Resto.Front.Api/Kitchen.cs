@@ -1,5 +1,5 @@
 // Stand-in for the host front's plug-in API: the kitchen orders, with only the members that the
-// plug-in calls.
+// plug-in calls, and the plain classes that the in-memory front holds.
 using System;
 using System.Collections.Generic;
 
@@ -37,6 +37,29 @@ namespace Resto.Front.Api.Data.Kitchen
         /// </summary>
         DateTime? Processing4BeginTime { get; }
         IReadOnlyList<KitchenOrderModifierItem> Modifiers { get; }
+    }
+
+    /// <summary>
+    /// The kitchen order as the in-memory front holds it.
+    /// </summary>
+    public class KitchenOrder : IKitchenOrder
+    {
+        public Guid Id { get; set; }
+        public int Number { get; set; }
+        public Guid BaseOrderId { get; set; }
+        public IReadOnlyList<IKitchenOrderCookingItem> Items { get; set; } = new IKitchenOrderCookingItem[0];
+        public OrderType OrderType { get; set; }
+        public Waiter Waiter { get; set; }
+    }
+
+    public class KitchenOrderProductItem : IKitchenOrderProductItem
+    {
+        public bool Deleted { get; set; }
+        public KitchenOrderItemProcessingStatus ProcessingStatus { get; set; }
+        public Product Product { get; set; }
+        public decimal Amount { get; set; }
+        public DateTime? Processing4BeginTime { get; set; }
+        public IReadOnlyList<KitchenOrderModifierItem> Modifiers { get; set; } = new KitchenOrderModifierItem[0];
     }
 
     public class KitchenOrderModifierItem
