@@ -361,8 +361,8 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             if (e.ClickCount == 2) return;
             _lastMousePosition = e.GetPosition(_scrollViewer);
             // Capture keeps move events coming while the pointer leaves the scroll viewer during a
-            // drag.
-            _scrollViewer.CaptureMouse();
+            // drag; SubTree capture still sends the release to the header under the pointer.
+            Mouse.Capture(_scrollViewer, CaptureMode.SubTree);
         }
 
         private void ScrollViewer_MouseMove(object sender, MouseEventArgs e)
@@ -399,6 +399,8 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
 
         private void ScrollViewer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A release that ends a drag is no click on the header below it.
+            if (_isMouseDragging) e.Handled = true;
             _isMouseDragging = false;
             _scrollViewer.ReleaseMouseCapture();
         }

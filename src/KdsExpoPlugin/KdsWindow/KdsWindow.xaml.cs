@@ -400,7 +400,9 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             if (e.ClickCount == 2) return; // double-click resets scroll, not order
 
             _lastMousePosition = e.GetPosition(_scrollViewer);
-            _scrollViewer.CaptureMouse();
+            // SubTree capture still sends the release to the card header under the pointer, so a
+            // tap reaches the Ready handler.
+            Mouse.Capture(_scrollViewer, CaptureMode.SubTree);
         }
 
         private void ScrollViewer_MouseMove(object sender, MouseEventArgs e)
@@ -437,6 +439,8 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
 
         private void ScrollViewer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A release that ends a drag is no tap on the header below it.
+            if (_isMouseDragging) e.Handled = true;
             // Each new press must cross the dead zone again before it scrolls.
             _isMouseDragging = false;
             _scrollViewer.ReleaseMouseCapture();
