@@ -49,10 +49,12 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             orderFactory = new KdsOrderFactory(new KdsItemGroupService(cookingPlaceTypeGroupMap));
             kdsWindowManager = new KdsWindowManager(currencyName, currencyFractionalLength,
                 OnOrderReadyClick);
-            // Due time zero with an infinite period fires once. Each later run is scheduled only
-            // after the callback finishes, so refreshes never overlap even when one takes longer
-            // than refreshPeriod.
-            timer = new Timer(KdsTimerCallback, null, TimeSpan.Zero, Timeout.InfiniteTimeSpan);
+            // The timer is made stopped and started only once the field holds it, so the first
+            // callback always finds it to reschedule. Due time zero with an infinite period fires
+            // once. Each later run is scheduled only after the callback finishes, so refreshes
+            // never overlap even when one takes longer than refreshPeriod.
+            timer = new Timer(KdsTimerCallback, null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+            timer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
         }
 
         #endregion
