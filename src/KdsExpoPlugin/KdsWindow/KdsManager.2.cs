@@ -29,6 +29,12 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
         /// </summary>
         List<IKitchenOrder> cookingOrders = new List<IKitchenOrder>();
 
+        /// <summary>
+        /// Guards cookingOrders between ticks and taps. ShowOrUpdate runs outside it: the window's
+        /// Dispatcher.Invoke would otherwise wait for a tap that waits for this lock.
+        /// </summary>
+        readonly object syncRoot = new object();
+
         public KdsManager()
         {
             var restaurant = PluginContext.Operations.GetHostRestaurant();
@@ -44,20 +50,24 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
         private void KdsTimerCallback(object state)
         {
             var kitchenOrders = PluginContext.Operations.GetKitchenOrders();
+            List<KdsOrder> kdsOrders;
 
-            // An order stays on screen only while it has at least one non-deleted item and none of
-            // those is Served or ProcessingComplete. One finished item drops the whole order, and
-            // an order whose items are all deleted never shows.
-            cookingOrders = kitchenOrders.Where(order =>
+            lock (syncRoot)
             {
-                var activeItems = order.Items.Where(item => !item.Deleted);
-                if (!activeItems.Any())
-                    return false;
+                // An order stays on screen only while it has at least one non-deleted item and none of
+                // those is Served or ProcessingComplete. One finished item drops the whole order, and
+                // an order whose items are all deleted never shows.
+                cookingOrders = kitchenOrders.Where(order =>
+                {
+                    var activeItems = order.Items.Where(item => !item.Deleted);
+                    if (!activeItems.Any())
+                        return false;
 
-                return activeItems.All(item => item.ProcessingStatus != KitchenOrderItemProcessingStatus.Served && item.ProcessingStatus != KitchenOrderItemProcessingStatus.ProcessingComplete);
-            }).ToList();
+                    return activeItems.All(item => item.ProcessingStatus != KitchenOrderItemProcessingStatus.Served && item.ProcessingStatus != KitchenOrderItemProcessingStatus.ProcessingComplete);
+                }).ToList();
 
-            var kdsOrders = GetKdsOrders(cookingOrders);
+                kdsOrders = GetKdsOrders(cookingOrders);
+            }
             kdsWindowManager.ShowOrUpdate(kdsOrders);
         }
 
@@ -78,7 +88,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
                 var id = or.Id;
                 var orderNumber = or.Number;
                 var orderTypeName = or.OrderType != null ? or.OrderType.Name : "Empty order type";
-                var cashierName = or.Waiter.Name ?? "Cashier";
+                var cashierName = or.Waiter?.Name ?? "Cashier";
                 // The amount shown is the base order's ResultSum, not a sum over kitchen items.
                 var grossSales = baseOrder.ResultSum;
                 var itemGroups = itemGroupService.GetItemGroups(or.Items);
@@ -98,32 +108,36 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
 
             PluginContext.Log.Info($"Tap to order no.{kdsOrder.OrderNumber}. Mark as READY.");
 
-            // Searches the snapshot from the last tick; a miss means that tick had already left
-            // the order out.
-            var kitchenOrder = cookingOrders.FirstOrDefault(o => o.Id == kdsOrder.KitchenOrderId);
-            if (kitchenOrder == null)
+            List<KdsOrder> kdsOrders;
+            lock (syncRoot)
             {
-                PluginContext.Log.Warn($"User marked order no.{kdsOrder.OrderNumber} as ready but the plugin cannot find order with this number. Most likely the order is already in Ready or Served status.");
-                return;
+                // Searches the snapshot from the last tick; a miss means that tick had already left
+                // the order out.
+                var kitchenOrder = cookingOrders.FirstOrDefault(o => o.Id == kdsOrder.KitchenOrderId);
+                if (kitchenOrder == null)
+                {
+                    PluginContext.Log.Warn($"User marked order no.{kdsOrder.OrderNumber} as ready but the plugin cannot find order with this number. Most likely the order is already in Ready or Served status.");
+                    return;
+                }
+
+                var cookingItems = kitchenOrder.Items;
+                // Separate modifiers are passed along with the items so their status changes together
+                // with them.
+                var modifiers = kitchenOrder.Items.OfType<IKitchenOrderProductItem>().SelectMany(item => item.Modifiers).Where(mod => mod.IsSeparate).ToList();
+
+                var isChanged = PluginContext.Operations.ChangeKitchenOrderItemsProcessingStatus(kitchenOrder, cookingItems, modifiers, KitchenOrderItemProcessingStatus.ProcessingComplete);
+                // On failure nothing is removed, so the order stays on screen and the next tick
+                // reloads its real state.
+                if (!isChanged)
+                {
+                    PluginContext.Log.Warn($"Cannot mark order no.{kitchenOrder.Number} as Ready. Most likely there were some changes during status changing.");
+                    return;
+                }
+
+                cookingOrders.Remove(kitchenOrder);
+
+                kdsOrders = GetKdsOrders(cookingOrders);
             }
-
-            var cookingItems = kitchenOrder.Items;
-            // Separate modifiers are passed along with the items so their status changes together
-            // with them.
-            var modifiers = kitchenOrder.Items.OfType<IKitchenOrderProductItem>().SelectMany(item => item.Modifiers).Where(mod => mod.IsSeparate).ToList();
-
-            var isChanged = PluginContext.Operations.ChangeKitchenOrderItemsProcessingStatus(kitchenOrder, cookingItems, modifiers, KitchenOrderItemProcessingStatus.ProcessingComplete);
-            // On failure nothing is removed, so the order stays on screen and the next tick
-            // reloads its real state.
-            if (!isChanged)
-            {
-                PluginContext.Log.Warn($"Cannot mark order no.{kitchenOrder.Number} as Ready. Most likely there were some changes during status changing.");
-                return;
-            }
-
-            cookingOrders.Remove(kitchenOrder);
-
-            var kdsOrders = GetKdsOrders(cookingOrders);
             kdsWindowManager.ShowOrUpdate(kdsOrders);
         }
 
