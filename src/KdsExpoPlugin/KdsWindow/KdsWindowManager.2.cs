@@ -40,10 +40,10 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
                     _window.UpdateData(kdsOrder);
 
                     // ShowDialog runs its own message loop and returns only when the window
-                    // closes.
+                    // closes; the dispatcher is then shut down so the thread ends.
                     _window.ShowDialog();
 
-                    Dispatcher.Run();
+                    Dispatcher.CurrentDispatcher.InvokeShutdown();
                 });
 
                 // WPF windows require a single-threaded apartment thread.
