@@ -36,8 +36,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             // also keeps the division by mainItemQty below from hitting zero.
             foreach (IKitchenOrderProductItem mainItem in cookingItems
                          .OfType<IKitchenOrderProductItem>()
-                         .Where(item => !item.Deleted && item.Amount > 0)
-                         .ToList())
+                         .Where(item => !item.Deleted && item.Amount > 0))
             {
                 // A product with no cooking place type maps through the empty name and so goes to
                 // the default group.
@@ -73,8 +72,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
                     // cheese on 2 burgers become 2 cheese per burger.
                     if (modifierGroupName == mainGroupName)
                     {
-                        var mod = new KdsItemModifier(modifierName, modifierQty / mainItemQty);
-                        currentModifiers.Add(mod);
+                        currentModifiers.Add(new KdsItemModifier(modifierName, modifierQty / mainItemQty));
                     }
                     else
                     {

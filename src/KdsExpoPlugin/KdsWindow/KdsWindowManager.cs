@@ -29,13 +29,13 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             _orderReadyClicked = orderReadyClicked;
         }
 
-        public void ShowOrUpdate(List<KdsOrder> kdsOrder)
+        public void ShowOrUpdate(List<KdsOrder> kdsOrders)
         {
             // A dead thread means the window was closed or failed, so a fresh one is started with
             // these orders.
             if (_windowThread == null || !_windowThread.IsAlive)
             {
-                _windowThread = new System.Threading.Thread(() => RunWindow(kdsOrder));
+                _windowThread = new System.Threading.Thread(() => RunWindow(kdsOrders));
                 // WPF windows need an STA thread, and the apartment state must be set before
                 // Start.
                 _windowThread.SetApartmentState(System.Threading.ApartmentState.STA);
@@ -46,7 +46,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             {
                 // Null while the new window is still being built or has just closed; the update is
                 // then dropped.
-                _window?.UpdateData(kdsOrder);
+                _window?.UpdateData(kdsOrders);
             }
         }
 

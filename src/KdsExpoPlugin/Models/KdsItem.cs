@@ -39,8 +39,8 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.Models
 
             if (this.Name == otherItem.Name && this.Modifiers.Count == otherItem.Modifiers.Count)
             {
-                return this.Modifiers.Select(mod => mod).OrderBy(mod => mod.Name)
-                    .SequenceEqual(otherItem.Modifiers.Select(mod => mod).OrderBy(mod => mod.Name));
+                return this.Modifiers.OrderBy(mod => mod.Name)
+                    .SequenceEqual(otherItem.Modifiers.OrderBy(mod => mod.Name));
             }
 
             return false;
