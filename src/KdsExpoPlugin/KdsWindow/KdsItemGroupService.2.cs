@@ -79,17 +79,17 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
                     // ищем среди уже имеющихся в данной группе товаров именно тот, который
                     // равен товару-модификатору. Если такого не найдено - добавляем как отдельный элемент
                     // Если найден, то суммируем кол-во, а приготовление сохраняем только если все товары уже приготовлены.
-                    var exModQrouduct = modGroup.Find(item => item.Equals(kdsModifierAsItem));
-                    if (exModQrouduct == null)
+                    var exModProduct = modGroup.Find(item => item.Equals(kdsModifierAsItem));
+                    if (exModProduct == null)
                     {
                         modGroup.Add(kdsModifierAsItem);
                     }
                     else
                     {
-                        exModQrouduct.Qty = exModQrouduct.Qty + modQty;
-                        if (!exModQrouduct.Cooked || !modIsReady)
+                        exModProduct.Qty = exModProduct.Qty + modQty;
+                        if (!exModProduct.Cooked || !modIsReady)
                         {
-                            exModQrouduct.Cooked = false;
+                            exModProduct.Cooked = false;
                         }
                     }
                 }

@@ -74,24 +74,24 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
         private List<KdsOrder> GetKdsOrders(List<IKitchenOrder> orders)
         {
             var kdsOrders = new List<KdsOrder>();
-            foreach (var or in cookingOrders)
+            foreach (var kitchenOrder in cookingOrders)
             {
-                var baseOrder = PluginContext.Operations.TryGetOrderById(or.BaseOrderId);
+                var baseOrder = PluginContext.Operations.TryGetOrderById(kitchenOrder.BaseOrderId);
                 // An order without a base order is logged and left off the screen instead of
                 // failing the whole refresh.
                 if (baseOrder == null)
                 {
-                    PluginContext.Log.Warn($"Cannot find base order by id for order no.{or.Number}. The order skipped.");
+                    PluginContext.Log.Warn($"Cannot find base order by id for order no.{kitchenOrder.Number}. The order skipped.");
                     continue;
                 }
 
-                var id = or.Id;
-                var orderNumber = or.Number;
-                var orderTypeName = or.OrderType != null ? or.OrderType.Name : "Empty order type";
-                var cashierName = or.Waiter?.Name ?? "Cashier";
+                var id = kitchenOrder.Id;
+                var orderNumber = kitchenOrder.Number;
+                var orderTypeName = kitchenOrder.OrderType != null ? kitchenOrder.OrderType.Name : "Empty order type";
+                var cashierName = kitchenOrder.Waiter?.Name ?? "Cashier";
                 // The amount shown is the base order's ResultSum, not a sum over kitchen items.
                 var grossSales = baseOrder.ResultSum;
-                var itemGroups = itemGroupService.GetItemGroups(or.Items);
+                var itemGroups = itemGroupService.GetItemGroups(kitchenOrder.Items);
 
                 var order = new KdsOrder(id, orderNumber, orderTypeName, cashierName, grossSales, itemGroups);
                 kdsOrders.Add(order);

@@ -27,7 +27,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             _orderReadyClicked = orderReadyClicked;
         }
 
-        public void ShowOrUpdate(List<KdsOrder> kdsOrder)
+        public void ShowOrUpdate(List<KdsOrder> kdsOrders)
         {
             // A new thread and window are made only when none is running, so closing the window
             // leads the next call to open a fresh one.
@@ -37,7 +37,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
                 {
                     _window = new KdsWindow(_currencyName, _currencyFractionalLength, _orderReadyClicked);
 
-                    _window.UpdateData(kdsOrder);
+                    _window.UpdateData(kdsOrders);
 
                     // ShowDialog runs its own message loop and returns only when the window
                     // closes; the dispatcher is then shut down so the thread ends.
@@ -58,7 +58,7 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.KdsWindow
             {
                 // _window may still be null if the new thread has not created it yet; that update
                 // is then skipped.
-                _window?.UpdateData(kdsOrder);
+                _window?.UpdateData(kdsOrders);
             }
         }
     }

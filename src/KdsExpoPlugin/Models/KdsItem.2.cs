@@ -44,10 +44,10 @@ namespace Resto.Front.Api.VELRERIA.KdsExpoPlugin.Models
             // amounts count. Modifiers sharing a name keep their original relative order.
             if (Name == item.Name && Modifiers.Count == item.Modifiers.Count)
             {
-                var selfModOrdered = Modifiers.Select(mod => mod).OrderBy(mod => mod.Name);
-                var selfOtherMods = item.Modifiers.Select(mod => mod).OrderBy(mod => mod.Name);
+                var ownModifiers = Modifiers.OrderBy(mod => mod.Name);
+                var otherModifiers = item.Modifiers.OrderBy(mod => mod.Name);
 
-                return selfModOrdered.SequenceEqual(selfOtherMods);
+                return ownModifiers.SequenceEqual(otherModifiers);
             }
 
             return false;
